@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using IxdaVia.Model;
+using IxdaVia_New = EVVENIA.Model.DalriDor_Info_New;
 using IxdaVia.DAL;
 
 namespace IxdaVia.BLL

@@ -179,10 +179,11 @@ namespace IxdaVia.Web.UI.Control
                 _VelocityHelper.Put("LinkUrl", LinkUrl);
                 // Templates get a StringUtils instance so they can call its string functions.
                 _VelocityHelper.Put("StringUtils", new StringUtils());  //字符串函数
-                // GetListPage fills _TotalCount and _TotalPage by ref, so this call must stay
-                // ahead of the PageUtils.GetPage line, which reads _TotalCount.
-                _VelocityHelper.Put("InfoIList", _InfoBLL.GetListPage(_HqlWhere, _HqlOrder, PageSize, _PageIndex, ref _TotalCount, ref _TotalPage));
-                _VelocityHelper.Put("ShowPage", PageUtils.GetPage(this.PageType, _TotalCount, PageSize, _PageIndex, PageName)); //得到分页页面
+                // GetListPage fills _TotalCount and _TotalPage, the zero-based page it returns, as
+                // out values, so this call must stay ahead of the PageUtils.GetPage line, which
+                // reads both.
+                _VelocityHelper.Put("InfoIList", _InfoBLL.GetListPage(_HqlWhere, _HqlOrder, PageSize, _PageIndex, out _TotalCount, out _TotalPage));
+                _VelocityHelper.Put("ShowPage", PageUtils.GetPage(this.PageType, _TotalCount, PageSize, _TotalPage, PageName)); //得到分页页面
                 writer.Write(_VelocityHelper.Display().ToString());
 
             }
