@@ -37,6 +37,7 @@ namespace IxdaVia.Tests
             int pages = (_bll.GetCount("") + 4) / 5;
             string past = Site.Host.Get("Default.aspx", "Page=99");
             Assert.Equal(pages.ToString(), Current(past));
+            Assert.Contains("<li>", past);
             Assert.Contains("第<span>" + pages + "</span>页", past);
         }
 
