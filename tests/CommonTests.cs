@@ -3,6 +3,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using System.Web.UI;
 using EVVENIA.Common;
@@ -32,11 +33,18 @@ namespace IxdaVia.Tests
             {
                 try
                 {
-                    for (int i = 0; !File.Exists(maildir) && !Directory.Exists(maildir) && i < 100; i++)
+                    for (int i = 0; i < 100; i++)
                     {
-                        Thread.Sleep(100);
+                        try
+                        {
+                            new TcpClient("127.0.0.1", 2525).Close();
+                            break;
+                        }
+                        catch (SocketException)
+                        {
+                            Thread.Sleep(100);
+                        }
                     }
-                    Thread.Sleep(500);
                     Assert.Equal("True|True", Site.Host.Run(page => new Public().IsSendEmailSuccess(new[] { "a@example.org", "b@example.org" }, "Plain", "<b>body</b>") + "|" +
                         new Public().IsSendEmailSuccess(new[] { "c@example.org" }, "Attached", "see file", new[] { page.Server.MapPath("~/files/note.txt") })));
                 }
