@@ -97,7 +97,8 @@ namespace NVelocity
         }
 
         /// <summary>
-        /// A name and the property or method steps after it; Args is null for a property.
+        /// A name and the property or method steps after it: each step's name, and its argument
+        /// list, null for a property.
         /// </summary>
         private class Reference
         {
