@@ -20,8 +20,8 @@ namespace Castle.ActiveRecord
     }
 
     /// <summary>
-    /// How the key is reached. Either way the key is read back through its property after an
-    /// insert.
+    /// How the key is reached, as NHibernate's accessor of that name: Property reads and sets it
+    /// through the property, ReadOnly only reads it, so a key made or loaded is never set.
     /// </summary>
     public enum PropertyAccess
     {
@@ -106,7 +106,7 @@ namespace Castle.ActiveRecord
                 PropertyAttribute column = (PropertyAttribute)Attribute.GetCustomAttribute(property, typeof(PropertyAttribute));
                 if (id != null)
                 {
-                    key.AppendFormat("<id name=\"{0}\" column=\"{1}\"><generator class=\"{2}\"/></id>", property.Name, SecurityElement.Escape(id.Column), id.Generator.ToString().ToLowerInvariant());
+                    key.AppendFormat("<id name=\"{0}\" column=\"{1}\" access=\"{2}\"><generator class=\"{3}\"/></id>", property.Name, SecurityElement.Escape(id.Column), id.Access.ToString().ToLowerInvariant(), id.Generator.ToString().ToLowerInvariant());
                 }
                 else if (column != null)
                 {

@@ -12,10 +12,10 @@ namespace EVVENIA.Model
 		private int _infoId;
 		/// <summary>
 		/// Info_ID is an identity key: the database assigns it on insert, so a value set before
-		/// saving is not the one stored. ReadOnly access has ActiveRecord read the key back through
-		/// the property.
+		/// saving is not the one stored. Property access has ActiveRecord set the key it is given
+		/// back through the property.
 		/// </summary>
-		[PrimaryKey(PrimaryKeyType.Identity, "Info_ID",Access=PropertyAccess.ReadOnly)]
+		[PrimaryKey(PrimaryKeyType.Identity, "Info_ID",Access=PropertyAccess.Property)]
 		/// <summary>
 		/// 自增ID
 		/// </summary>
