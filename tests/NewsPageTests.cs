@@ -54,10 +54,12 @@ namespace IxdaVia.Tests
         }
 
         [Fact]
-        public void MissingTemplateFileShowsOnlyItsMessage()
+        public void MissingTemplateFileAndFailingQueryShowOnlyTheirMessages()
         {
             File.WriteAllText(Path.Combine(Site.Dir, "Missing.aspx"), Register + "<ixda:IxdaVia_NewsPage runat=\"server\" TemplateFile=\"missing.htm\" />");
             Assert.Equal("模板文件读取失败！", Site.Host.Get("Missing.aspx", ""));
+            File.WriteAllText(Path.Combine(Site.Dir, "Failing.aspx"), Register + "<ixda:IxdaVia_NewsPage runat=\"server\" HqlWhere=\"No_Such_Field = 1\" TemplateFile=\"news.htm\" />");
+            Assert.Equal("<div>IxdaVia_NewsPage：标签应用失败、请联系管理人员！</div>", Site.Host.Get("Failing.aspx", ""));
         }
 
         [Fact]

@@ -189,8 +189,8 @@ namespace IxdaVia.Web.UI.Control
             }
             catch (Exception ex)
             {
-                // The exception text is appended after the fixed message.
-                writer.Write("<div>IxdaVia_NewsPage：标签应用失败、请联系管理人员！</div>" + ex);
+                // Only the fixed message is shown: the exception's text stays out of the public page.
+                writer.Write("<div>IxdaVia_NewsPage：标签应用失败、请联系管理人员！</div>");
             }
         }
     }
