@@ -65,7 +65,7 @@ namespace IxdaVia.Tests
         [Fact]
         public void PagerDrawsNumberedLinksTotalsAndKeepsOtherQueryParameters()
         {
-            string pager = Site.Host.Run(page => PageUtils.GetParameter("page") + "\n" + PageUtils.GetPage(0, 45, 20, 1, "Page"), "Page=2&q=a b&x=1");
+            string pager = Site.Host.Run(page => PageUtils.GetParameter("page") + "\n" + PageUtils.GetPage(0, 45, 20, 1, "Page"), "Page=2&q=a b&flag&x=1");
             Assert.Equal("&q=a+b&x=1\n" +
                 "<a href=\"?Page=1&q=a+b&x=1\" class=\"pfirst\">首页</a><a href=\"?Page=1&q=a+b&x=1\" class=\"prev\">上一页</a>" +
                 "<a href=\"?Page=1&q=a+b&x=1\">1</a><a class=\"cur\">2</a><a href=\"?Page=3&q=a+b&x=1\">3</a>" +

@@ -9,7 +9,8 @@ namespace IxdaVia.Common.Utils
         /// <summary>
         /// Rebuilds the current query string minus the named key, compared case-insensitively. Each
         /// pair starts with "&amp;" so the result can follow "?name=N" directly, and keys and
-        /// values are URL-encoded. No query parameters give an empty string.
+        /// values are URL-encoded. A token without "=", which has no key, is left out. No query
+        /// parameters give an empty string.
         /// </summary>
         public static string GetParameter(string ExceptionQueryName)
         {
@@ -17,7 +18,7 @@ namespace IxdaVia.Common.Utils
 
             foreach (string key in HttpContext.Current.Request.QueryString)
             {
-                if (key.ToUpper() != ExceptionQueryName.ToUpper())
+                if (key != null && key.ToUpper() != ExceptionQueryName.ToUpper())
                 {
                     strGetParas += "&" + HttpUtility.UrlEncode(key) + "=" + HttpUtility.UrlEncode(HttpContext.Current.Request.QueryString[key]);
                 }
