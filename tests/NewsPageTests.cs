@@ -85,7 +85,8 @@ namespace IxdaVia.Tests
                 PageUtils.GetPage(3, 30, 10, 2, "P"),
                 PageUtils.GetPage(4, 30, 10, 1, "P"),
                 PageUtils.GetPage(5, 30, 10, 1, "P"),
-                PageUtils.GetPage(9, 30, 10, 1, "P")));
+                PageUtils.GetPage(9, 30, 10, 1, "P"),
+                PageUtils.GetPage(1, 200, 10, 14, "P")));
             string[] lines = pagers.Split('\n');
             // 30 pages, page 15: 1 and 2, the block of seven from 15, then 29 and 30; no totals.
             Assert.Equal("<a href=\"?P=1\" class=\"pfirst\">首页</a><a href=\"?P=14\" class=\"prev\">上一页</a>" +
@@ -98,6 +99,10 @@ namespace IxdaVia.Tests
             Assert.Equal("<a href=\"?P=1\">First</a><a href=\"?P=1\">Prev</a><a href=\"?P=3\">Next</a><a href=\"?P=3\">Last</a>", lines[3]);
             Assert.Equal("<a href=\"?P=1\">首页</a><a href=\"?P=1\">上一页</a><a href=\"?P=3\">下一页</a><a href=\"?P=3\">末页</a>", lines[4]);
             Assert.Equal("<a href=\"?P=1\"></a><a href=\"?P=1\"></a><a href=\"?P=3\"></a><a href=\"?P=3\"></a>", lines[5]);
+            // 20 pages, page 15: the block of seven from 15 reaches the last page, so 19 and 20 are drawn once.
+            Assert.Equal("<a href=\"?P=1\" class=\"pfirst\">首页</a><a href=\"?P=14\" class=\"prev\">上一页</a><a href=\"?P=1\">1</a><a href=\"?P=2\">2</a>...<a class=\"cur\">15</a>" +
+                "<a href=\"?P=16\">16</a><a href=\"?P=17\">17</a><a href=\"?P=18\">18</a><a href=\"?P=19\">19</a><a href=\"?P=20\">20</a>" +
+                "<a href=\"?P=16\" class=\"next\">下一页</a><a href=\"?P=20\" class=\"plast\">末页</a>", lines[6]);
         }
     }
 }

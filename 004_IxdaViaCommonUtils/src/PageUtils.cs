@@ -226,10 +226,12 @@ namespace IxdaVia.Common.Utils
                 }
 
                 //分页后…
-                if (PageCount > 11 && (ResultPage < PageCount - 1))
+                // Only the last two pages that the block above did not draw, EndNum being the
+                // first page past it.
+                if (PageCount > 11 && (EndNum <= PageCount))
                 {
                     sbPages.Append("...");
-                    if (ResultPage == (PageCount - 1))
+                    if (EndNum == PageCount)
                     {
                         StartPos = PageCount;
                     }
