@@ -120,8 +120,8 @@ namespace IxdaVia.Tests
         [Fact]
         public void AccessChecks()
         {
-            Assert.Equal("False|True|True|True|False|True|True|casino|admin|", Site.Host.Run(page =>
-                Public.ValidateIP("127.0.0.*") + "|" + Public.ValidateIP("10.*.*.*") + "|" + Public.ValidateIP("") + "|" +
+            Assert.Equal("False|True|True|True|True|False|True|True|casino|admin|", Site.Host.Run(page =>
+                Public.ValidateIP("127.0.0.*") + "|" + Public.ValidateIP("10.*.*.*") + "|" + Public.ValidateIP("27.0.0.1") + "|" + Public.ValidateIP("") + "|" +
                 Public.CommgetGroup("2", "1, 2") + "|" + Public.CommgetGroup("3", "1,2") + "|" + Public.CommgetGroup("3", "3") + "|" + Public.CommgetGroup("x", "") + "|" +
                 Public.CheckKey("buy casino chips", true) + "|" + Public.CheckKey("admin2", false) + "|" + Public.CheckKey("hello", true)));
         }

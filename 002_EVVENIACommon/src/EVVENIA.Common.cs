@@ -572,7 +572,7 @@ namespace EVVENIA.Common {
         }
         /// <summary>
         /// Dots in the limit are escaped before * is expanded, so a pattern such as 192.168.1.*
-        /// only treats the * as a wildcard.
+        /// only treats the * as a wildcard. The pattern must match the whole client address.
         /// </summary>
         public static bool ValidateIP(string LimitedIP) {
             string userIP = EVVENIA.Common.Utils.GetClientIP();
@@ -581,7 +581,7 @@ namespace EVVENIA.Common {
             }
             LimitedIP = LimitedIP.Replace(".", "\\.");
             LimitedIP = LimitedIP.Replace("*", "[^\\.]{1,3}");
-            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(LimitedIP, System.Text.RegularExpressions.RegexOptions.Compiled);
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("^" + LimitedIP + "$", System.Text.RegularExpressions.RegexOptions.Compiled);
             System.Text.RegularExpressions.Match match = regex.Match(userIP);
             // The result is inverted: true means the client is not in the limited range, and an
             // empty or null limit also lets everyone through.
