@@ -115,6 +115,7 @@ namespace IxdaVia.Tests
             Assert.Throws<IndexOutOfRangeException>(() => p.GetHtmlTable(table, 4, "{0}"));
             Assert.Equal("a&nbsp;b<BR />c", Public.ReplaceSpace("a b\nc"));
             Assert.Equal("10.1.2.*", Public.HidenLastIp("10.1.2.3"));
+            Assert.Equal("2001:db8::*", Public.HidenLastIp("2001:db8::1"));
         }
 
         [Fact]

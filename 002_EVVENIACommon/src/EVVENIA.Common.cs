@@ -188,7 +188,7 @@ namespace EVVENIA.Common {
             return System.Convert.ToInt32(EVVENIA.Common.Helper.CacheHelper.GetInstance().Length);
         }
         public static string HidenLastIp(string Ipaddress) {
-            return Ipaddress.Substring(0, Ipaddress.LastIndexOf(".")) + ".*";
+            return Ipaddress.Substring(0, Ipaddress.LastIndexOfAny(new char[] { '.', ':' }) + 1) + "*";
         }
         /// <summary>
         /// num 0 reads the read-only flag, 1 sets it and 2 clears it. The return value is the
