@@ -146,7 +146,7 @@ namespace IxdaVia.Tests
             Write("xml/sys/mine.config", "<config><Name>mine</Name></config>");
             Write("config/im.config", "<config><Server>im.local</Server></config>");
             Write("xml/sys/Channel/ChParams/CH_3.config", "<config><Name>channel three</Name></config>");
-            Assert.Equal("spam|casino|mine|admin|administrator|system|im.local|channel three|saved|9999999999999999999|9999999999999999999|T2", Site.Host.Run(page =>
+            Assert.Equal("spam|casino|mine|admin|administrator|system|im.local|channel three|saved|9999999999999999999|9999999999999999999|T2|", Site.Host.Run(page =>
             {
                 string file = "~/xml/Content/" + Guid.NewGuid().ToString("N") + ".xml";
                 string read = Public.readparamConfig("KeyWord") + "|" + Public.readparamConfig("Name", "mine") + "|" + Public.readparamConfig("UserName", "") + "|" +
@@ -154,7 +154,7 @@ namespace IxdaVia.Tests
                 Public.SaveXmlConfig("Name", "saved", "xml/sys/mine.config");
                 Public.saveClassXML("news");
                 return read + "|" + Public.readparamConfig("Name", "mine") + "|" +
-                    Public.getXML(file, "title", "T1", 0) + "|" + Public.getXML(file, "title", "T2", 0) + "|" + Public.getXML(file, "title", "", 1);
+                    Public.getXML(file, "title", "T1", 0) + "|" + Public.getXML(file, "title", "T2", 0) + "|" + Public.getXML(file, "title", "", 1) + "|" + Public.getXML(file, "author", "", 1);
             }));
             Assert.Contains("<item>", File.ReadAllText(Path.Combine(Site.Dir, "xml/Content/news.xml")));
         }

@@ -644,9 +644,9 @@ namespace EVVENIA.Common {
             return str;
         }
         /// <summary>
-        /// With flag 1 this returns the text of the child elements named Node under the first item.
-        /// With any other flag it sets or creates that child to Value and returns the write
-        /// sentinel.
+        /// With flag 1 this returns the text of the child elements named Node under the first item,
+        /// empty when there is none. With any other flag it sets or creates that child to Value and
+        /// returns the write sentinel.
         /// </summary>
         public static string getXML(string Xmlpath, string Node, string Value, int flag) {
             try {
@@ -699,11 +699,12 @@ namespace EVVENIA.Common {
                                     }
                                 }
                             }
-                            if (CacheName == "") {
+                            if ((flag != 1) && (CacheName == "")) {
                                 System.Xml.XmlNode childNode = xmlDoc.CreateNode("element", Node, "");
-                                // The new element is created only when no child with this name was
+                                // A write creates the element only when no child with this name was
                                 // found. Because CacheName is set to the sentinel on every write,
-                                // a write that updated an existing node never adds a duplicate.
+                                // a write that updated an existing node never adds a duplicate. A
+                                // read of a missing or empty element changes nothing.
                                 childNode.InnerText = Value;
                                 nodeElem.AppendChild(childNode);
                                 xmlDoc.Save(xmlPath);
