@@ -192,7 +192,6 @@ namespace IxdaVia.Tests
         [Fact]
         public void LogFilesAreWritten()
         {
-            Directory.CreateDirectory(Path.Combine(Site.Dir, "Logs/public"));
             Site.Host.Run(page =>
             {
                 Public.saveLogFiles(3, "u3", "Title", "Content");

@@ -445,10 +445,9 @@ namespace EVVENIA.Common {
                 // For example, 1 Dec and 11 Jan both give "_121.log", so those two days share one
                 // file.
                 path = System.Web.HttpContext.Current.Server.MapPath("~/Logs/public/" + path + "_" + dtNow.Month + dtNow.Day + ".log");
-                // Only ~/Logs is created, not ~/Logs/public, so the write fails if the public
-                // folder does not exist.
-                if (!System.IO.Directory.Exists(System.Web.HttpContext.Current.Server.MapPath("~/Logs"))) {
-                    System.IO.Directory.CreateDirectory(System.Web.HttpContext.Current.Server.MapPath("~/Logs"));
+                // Creating ~/Logs/public creates ~/Logs as well.
+                if (!System.IO.Directory.Exists(System.Web.HttpContext.Current.Server.MapPath("~/Logs/public"))) {
+                    System.IO.Directory.CreateDirectory(System.Web.HttpContext.Current.Server.MapPath("~/Logs/public"));
                 }
                 if (!System.IO.File.Exists(path)) {
                     sw = System.IO.File.CreateText(path);
