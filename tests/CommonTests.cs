@@ -203,7 +203,7 @@ namespace IxdaVia.Tests
             DateTime now = DateTime.Now;
             Assert.Contains("title              :Title", File.ReadAllText(Path.Combine(Site.Dir, "Logs/User-3-" + now.Year + "-" + now.Month + "-")));
             Assert.Contains("IP :127.0.0.1", File.ReadAllText(Path.Combine(Site.Dir, "Logs/integral/7," + now.Year + "-" + now.Month + ".log")));
-            Assert.Contains("【UserName】someone", File.ReadAllText(Path.Combine(Site.Dir, "Logs/public/_" + now.Month + now.Day + ".log")));
+            Assert.Contains("【UserName】someone", File.ReadAllText(Path.Combine(Site.Dir, "Logs/public/_" + now.Month.ToString("00") + now.Day.ToString("00") + ".log")));
             Assert.Contains("game line", File.ReadAllText(Path.Combine(Site.Dir, "ComGameLog.txt")));
         }
 

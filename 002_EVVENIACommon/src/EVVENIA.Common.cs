@@ -441,10 +441,9 @@ namespace EVVENIA.Common {
             System.DateTime dtNow = System.DateTime.Now;
             string path = "";
             try {
-                // path is empty here, so the name is "_" followed by the unpadded month and day.
-                // For example, 1 Dec and 11 Jan both give "_121.log", so those two days share one
-                // file.
-                path = System.Web.HttpContext.Current.Server.MapPath("~/Logs/public/" + path + "_" + dtNow.Month + dtNow.Day + ".log");
+                // path is empty here, so the name is "_" followed by the two-digit month and day,
+                // for example "_1201.log" for 1 Dec.
+                path = System.Web.HttpContext.Current.Server.MapPath("~/Logs/public/" + path + "_" + dtNow.Month.ToString("00") + dtNow.Day.ToString("00") + ".log");
                 // Creating ~/Logs/public creates ~/Logs as well.
                 if (!System.IO.Directory.Exists(System.Web.HttpContext.Current.Server.MapPath("~/Logs/public"))) {
                     System.IO.Directory.CreateDirectory(System.Web.HttpContext.Current.Server.MapPath("~/Logs/public"));
