@@ -26,7 +26,14 @@ namespace EVVENIA.Common {
             message.Body = body;
             var sp = new System.Net.Mail.SmtpClient(smtp);
             sp.Credentials = new System.Net.NetworkCredential(mailUserName, passWord);
-            sp.Send(message);
+            try {
+                sp.Send(message);
+            }
+            finally {
+                // Disposing the message closes its attachments' files.
+                message.Dispose();
+                sp.Dispose();
+            }
             return true;
         }
         public bool IsSendEmailSuccess(string[] acceptEmails, string subject, string body) {
@@ -46,7 +53,14 @@ namespace EVVENIA.Common {
             message.Body = body;
             var sp = new System.Net.Mail.SmtpClient(smtp);
             sp.Credentials = new System.Net.NetworkCredential(mailUserName, passWord);
-            sp.Send(message);
+            try {
+                sp.Send(message);
+            }
+            finally {
+                // Disposing the message closes its attachments' files.
+                message.Dispose();
+                sp.Dispose();
+            }
             return true;
         }
         /// <summary>
