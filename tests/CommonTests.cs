@@ -132,6 +132,8 @@ namespace IxdaVia.Tests
         {
             string dir;
             Site site = Site.Create(out dir);
+            // appSettings first, so that no node before it has set the unknown key's error.
+            File.WriteAllText(Path.Combine(dir, "Web.config"), "<configuration><appSettings><add key=\"DisplayName\" value=\"News\" /></appSettings></configuration>");
             Assert.Equal("Web.Config配置文件未配置|False|True|True|False|True|错误参数!|nothing thrown", site.Run(page =>
                 Site.Thrown(() => Public.SaveXmlElementValue("NoSuchKey", "x")) + "|" + Public.constReadOnly(0) + "|" + Public.constReadOnly(1) + "|" +
                 Public.constReadOnly(0) + "|" + Public.constReadOnly(2) + "|" + Public.constReadOnly(1, "xml/sys/base.config") + "|" + Site.Thrown(() => Public.constReadOnly(3)) + "|" +

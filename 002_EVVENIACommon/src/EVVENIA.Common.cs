@@ -273,10 +273,8 @@ namespace EVVENIA.Common {
                                 }
                             }
                         }
-                        // appSettings has children but none matched the key. The loop exits with
-                        // any error left by earlier nodes, and with none if appSettings came
-                        // first, so an unknown key can pass silently.
-                        break;
+                        // appSettings has children but none matched the key, so the error below
+                        // is set, as for an empty appSettings.
                     }
                     error = "Web.Config配置文件未配置";
                     break;
