@@ -187,9 +187,10 @@ namespace IxdaVia.Web.UI.Control
                 writer.Write(_VelocityHelper.Display().ToString());
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Only the fixed message is shown: the exception's text stays out of the public page.
+                // Only the fixed message is shown: the exception's text stays out of the public
+                // page.
                 writer.Write("<div>IxdaVia_NewsPage：标签应用失败、请联系管理人员！</div>");
             }
         }
