@@ -313,7 +313,6 @@ namespace EVVENIA.Common {
         public static string readparamConfig(string strTarget) {
             string strReadValue = "";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/xml/sys/base.config");
-            System.IO.FileInfo fll = new System.IO.FileInfo(xmlPath);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
@@ -325,7 +324,6 @@ namespace EVVENIA.Common {
         public static string readIMConfig(string strTarget) {
             string strReadValue = "";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/config/im.config");
-            System.IO.FileInfo fll = new System.IO.FileInfo(xmlPath);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
@@ -337,7 +335,6 @@ namespace EVVENIA.Common {
         public static string readCHparamConfig(string strTarget, int ChID) {
             string strReadValue = "";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/xml/sys/Channel/ChParams/CH_" + ChID.ToString() + ".config");
-            System.IO.FileInfo fll = new System.IO.FileInfo(xmlPath);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
@@ -365,8 +362,7 @@ namespace EVVENIA.Common {
                 if (!IsInsideFolder(xmlPath, System.Web.HttpContext.Current.Server.MapPath("~/xml/sys"))) {
                     throw new System.Exception("错误参数!");
                 }
-                System.IO.FileInfo fll = new System.IO.FileInfo(xmlPath);
-                System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
+                    System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load(xmlPath);
                 System.Xml.XmlElement rootElement = xmlDoc.DocumentElement;
@@ -481,7 +477,6 @@ namespace EVVENIA.Common {
         public static string getxmlstylelist(string formName, string Dir) {
             string list = "<select style=\"width:150px;\" class=\"form\" name=\"" + formName + "\" onchange=\"javascript:getValue(this.value);\">\r";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath(Dir);
-            System.IO.FileInfo fll = new System.IO.FileInfo(xmlPath);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
@@ -510,7 +505,6 @@ namespace EVVENIA.Common {
             }
             string list = "<select " + strdisabled + " style=\"width:310px;\" class=\"form\" name=\"channelType\">\r";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/xml/sys/channel/channelbase.config");
-            System.IO.FileInfo fll = new System.IO.FileInfo(xmlPath);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
@@ -531,7 +525,6 @@ namespace EVVENIA.Common {
         public static string getModelContentField(string Number) {
             string value = string.Empty;
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/xml/sys/channel/channelbase.config");
-            System.IO.FileInfo fll = new System.IO.FileInfo(xmlPath);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
@@ -555,7 +548,6 @@ namespace EVVENIA.Common {
             }
             string list = "<select " + strdisabled + " style=\"width:280px;\" class=\"form\" name=\"vType\" onchange=\"javascript:getValue(this.value);\">\r";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/xml/sys/channel/value.config");
-            System.IO.FileInfo fll = new System.IO.FileInfo(xmlPath);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
@@ -622,10 +614,9 @@ namespace EVVENIA.Common {
             return getGroup;
         }
         public static string ReplaceSpace(string str) {
-            string string2 = str;
-            string2 = string2.Replace(" ", "&nbsp;");
-            string2 = string2.Replace("\n", "<BR />");
-            return string2;
+            str = str.Replace(" ", "&nbsp;");
+            str = str.Replace("\n", "<BR />");
+            return str;
         }
         public static string CheckKey(string key, bool flag) {
             string str = "";
@@ -737,7 +728,6 @@ namespace EVVENIA.Common {
         /// random suffix is what keeps names apart.
         /// </summary>
         public static string newFileName() {
-            string fileName = "";
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             sb.Append(System.DateTime.Now.Year.ToString());
             sb.Append(System.DateTime.Now.Month.ToString());
@@ -746,8 +736,7 @@ namespace EVVENIA.Common {
             sb.Append(System.DateTime.Now.Minute.ToString());
             sb.Append(System.DateTime.Now.Second.ToString());
             sb.Append(EVVENIA.Common.Rand.Str(5));
-            fileName = sb.ToString();
-            return fileName;
+            return sb.ToString();
         }
         public static void SetComGameLog(string text) {
             System.IO.StreamWriter sw;
