@@ -199,7 +199,7 @@ namespace EVVENIA.Common {
             EVVENIA.Common.Helper.CacheHelper.GetInstance().Remove(key);
         }
         public int Length() {
-            return System.Convert.ToInt32(EVVENIA.Common.Helper.CacheHelper.GetInstance().Length);
+            return EVVENIA.Common.Helper.CacheHelper.GetInstance().Length;
         }
         public static string HidenLastIp(string Ipaddress) {
             return Ipaddress.Substring(0, Ipaddress.LastIndexOfAny(new char[] { '.', ':' }) + 1) + "*";
@@ -600,7 +600,7 @@ namespace EVVENIA.Common {
                 if (nGroup.IndexOf(",") > -1) {
                     string[] str = nGroup.Split(',');
                     for (int i = 0; i < str.Length; i++) {
-                        if (uGroup == str[i].ToString().Trim()) {
+                        if (uGroup == str[i].Trim()) {
                             getGroup = true;
                         }
                     }
@@ -634,8 +634,8 @@ namespace EVVENIA.Common {
                 try {
                     // Returns the first configured word found as a substring of key. A null key
                     // throws inside the try and is skipped, so the result is an empty string.
-                    if (key.Contains(words[i].ToString())) {
-                        str = words[i].ToString();
+                    if (key.Contains(words[i])) {
+                        str = words[i];
                         break;
                     }
                 }
@@ -673,7 +673,7 @@ namespace EVVENIA.Common {
                 xmlDoc.Load(xmlPath);
                 string CacheName = "";
                 System.Xml.XmlElement rootElement = xmlDoc.DocumentElement;
-                System.Xml.XmlNodeList nodes = xmlDoc.SelectSingleNode(rootElement.Name.ToString()).ChildNodes;
+                System.Xml.XmlNodeList nodes = xmlDoc.SelectSingleNode(rootElement.Name).ChildNodes;
                 foreach (System.Xml.XmlNode node in nodes) {
                     if (node.NodeType != System.Xml.XmlNodeType.Comment) {
                         System.Xml.XmlElement nodeElem = ((System.Xml.XmlElement)(node));

@@ -184,7 +184,7 @@ namespace IxdaVia.Web.UI.Control
                 // reads both.
                 _VelocityHelper.Put("InfoIList", _InfoBLL.GetListPage(_HqlWhere, _HqlOrder, PageSize, _PageIndex, out _TotalCount, out _TotalPage));
                 _VelocityHelper.Put("ShowPage", PageUtils.GetPage(this.PageType, _TotalCount, PageSize, _TotalPage, PageName)); //得到分页页面
-                writer.Write(_VelocityHelper.Display().ToString());
+                writer.Write(_VelocityHelper.Display());
 
             }
             catch (Exception)
