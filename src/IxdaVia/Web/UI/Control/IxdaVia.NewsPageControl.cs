@@ -147,7 +147,7 @@ namespace IxdaVia.Web.UI.Control
                 // receives the same name for its links, so both sides always use one key.
                 int _PageIndex = Convert.ToInt32(StringUtils.SafeRequest(ServersUtils.GetQueryString(this.PageName), 1, 0));
                 int _TotalCount = 0;
-                int _TotalPage = 0;
+                int _ResultPage = 0;
                 string _ShowPage = string.Empty;
                 #region i.SearchCriteria 搜索条件
                 string _HqlWhere = HqlWhere;
@@ -179,11 +179,11 @@ namespace IxdaVia.Web.UI.Control
                 _VelocityHelper.Put("LinkUrl", LinkUrl);
                 // Templates get a StringUtils instance so they can call its string functions.
                 _VelocityHelper.Put("StringUtils", new StringUtils());  //字符串函数
-                // GetListPage fills _TotalCount and _TotalPage, the zero-based page it returns, as
+                // GetListPage fills _TotalCount and _ResultPage, the zero-based page it returns, as
                 // out values, so this call must stay ahead of the PageUtils.GetPage line, which
                 // reads both.
-                _VelocityHelper.Put("InfoIList", _InfoBLL.GetListPage(_HqlWhere, _HqlOrder, PageSize, _PageIndex, out _TotalCount, out _TotalPage));
-                _VelocityHelper.Put("ShowPage", PageUtils.GetPage(this.PageType, _TotalCount, PageSize, _TotalPage, PageName)); //得到分页页面
+                _VelocityHelper.Put("InfoIList", _InfoBLL.GetListPage(_HqlWhere, _HqlOrder, PageSize, _PageIndex, out _TotalCount, out _ResultPage));
+                _VelocityHelper.Put("ShowPage", PageUtils.GetPage(this.PageType, _TotalCount, PageSize, _ResultPage, PageName)); //得到分页页面
                 writer.Write(_VelocityHelper.Display());
 
             }
