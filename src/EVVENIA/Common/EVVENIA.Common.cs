@@ -24,15 +24,15 @@ namespace EVVENIA.Common {
             }
             message.Subject = subject;
             message.Body = body;
-            var sp = new System.Net.Mail.SmtpClient(smtp);
-            sp.Credentials = new System.Net.NetworkCredential(mailUserName, passWord);
+            var client = new System.Net.Mail.SmtpClient(smtp);
+            client.Credentials = new System.Net.NetworkCredential(mailUserName, passWord);
             try {
-                sp.Send(message);
+                client.Send(message);
             }
             finally {
                 // Disposing the message closes its attachments' files.
                 message.Dispose();
-                sp.Dispose();
+                client.Dispose();
             }
             return true;
         }
@@ -51,15 +51,15 @@ namespace EVVENIA.Common {
             }
             message.Subject = subject;
             message.Body = body;
-            var sp = new System.Net.Mail.SmtpClient(smtp);
-            sp.Credentials = new System.Net.NetworkCredential(mailUserName, passWord);
+            var client = new System.Net.Mail.SmtpClient(smtp);
+            client.Credentials = new System.Net.NetworkCredential(mailUserName, passWord);
             try {
-                sp.Send(message);
+                client.Send(message);
             }
             finally {
                 // Disposing the message closes its attachments' files.
                 message.Dispose();
-                sp.Dispose();
+                client.Dispose();
             }
             return true;
         }
@@ -68,17 +68,17 @@ namespace EVVENIA.Common {
         /// ago. The first call in a session always returns true and records the time.
         /// </summary>
         public static bool CheckRefurbish(int Second, System.Web.SessionState.HttpSessionState UserSession) {
-            bool RefTime = true;
+            bool allowed = true;
             if (UserSession["RefTime"] != null) {
-                System.DateTime cookieDateTime = System.Convert.ToDateTime(UserSession["RefTime"]);
+                System.DateTime lastDateTime = System.Convert.ToDateTime(UserSession["RefTime"]);
                 // The current time is round-tripped through its string form to drop sub-second
                 // precision, matching the precision of the value stored in the session.
                 System.DateTime newDateTime = System.Convert.ToDateTime(System.DateTime.Now.ToString());
-                System.TimeSpan newTimeSpan = newDateTime.Subtract(cookieDateTime);
+                System.TimeSpan newTimeSpan = newDateTime.Subtract(lastDateTime);
                 // When called too soon, the stored time is not refreshed. The window is therefore
                 // measured from the last allowed request, not the last attempt.
                 if (newTimeSpan.TotalSeconds < Second) {
-                    RefTime = false;
+                    allowed = false;
                 }
                 else {
                     UserSession["RefTime"] = System.DateTime.Now.ToString();
@@ -87,7 +87,7 @@ namespace EVVENIA.Common {
             else {
                 UserSession["RefTime"] = System.DateTime.Now.ToString();
             }
-            return RefTime;
+            return allowed;
         }
         public object GetDataObject(int TableIndex, int RowIndex, string ColumnName) {
             try {
@@ -119,60 +119,60 @@ namespace EVVENIA.Common {
             }
         }
         public string GetLightColor(string LightValue) {
-            string getLight = "#ffffff";
+            string color = "#ffffff";
             switch (LightValue) {
                 case "1":
-                    getLight = "#ff0000";
+                    color = "#ff0000";
                     break;
                 case "2":
                     // Value "1" maps to red and "3" to green; values "2" and "4" map to two
                     // different shades of orange. Any other value, including null, falls through
                     // to white.
-                    getLight = "#ffcc00";
+                    color = "#ffcc00";
                     break;
                 case "3":
-                    getLight = "#008000";
+                    color = "#008000";
                     break;
                 case "4":
-                    getLight = "#ff9900";
+                    color = "#ff9900";
                     break;
             }
-            return getLight;
+            return color;
         }
         /// <summary>
         /// count picks how many leading columns are passed to the format string. Values outside 2
         /// to 6 return an empty string, and a table with fewer columns throws.
         /// </summary>
         public string GetHtmlTable(System.Data.DataTable dt, int count, string html) {
-            System.Text.StringBuilder edit = new System.Text.StringBuilder();
+            System.Text.StringBuilder table = new System.Text.StringBuilder();
             switch (count) {
                 case 2:
                     for (int i = 0; i < dt.Rows.Count; i++) {
-                        edit.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1]));
+                        table.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1]));
                     }
                     break;
                 case 3:
                     for (int i = 0; i < dt.Rows.Count; i++) {
-                        edit.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1], dt.Rows[i][2]));
+                        table.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1], dt.Rows[i][2]));
                     }
                     break;
                 case 4:
                     for (int i = 0; i < dt.Rows.Count; i++) {
-                        edit.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1], dt.Rows[i][2], dt.Rows[i][3]));
+                        table.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1], dt.Rows[i][2], dt.Rows[i][3]));
                     }
                     break;
                 case 5:
                     for (int i = 0; i < dt.Rows.Count; i++) {
-                        edit.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1], dt.Rows[i][2], dt.Rows[i][3], dt.Rows[i][4]));
+                        table.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1], dt.Rows[i][2], dt.Rows[i][3], dt.Rows[i][4]));
                     }
                     break;
                 case 6:
                     for (int i = 0; i < dt.Rows.Count; i++) {
-                        edit.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1], dt.Rows[i][2], dt.Rows[i][3], dt.Rows[i][4], dt.Rows[i][5]));
+                        table.Append(string.Format(html, dt.Rows[i][0], dt.Rows[i][1], dt.Rows[i][2], dt.Rows[i][3], dt.Rows[i][4], dt.Rows[i][5]));
                     }
                     break;
             }
-            return edit.ToString();
+            return table.ToString();
         }
         public object GetCache(string key) {
             return EVVENIA.Common.Helper.CacheHelper.GetInstance()[key];
@@ -259,15 +259,15 @@ namespace EVVENIA.Common {
             System.Xml.XmlNodeList list = document.DocumentElement.ChildNodes;
             foreach (System.Xml.XmlNode node in list) {
                 if (node.Name == "appSettings") {
-                    System.Xml.XmlNodeList list2 = node.ChildNodes;
-                    if (list2.Count > 0) {
-                        foreach (System.Xml.XmlNode node2 in list2) {
-                            if (node2.Name == "add") {
+                    System.Xml.XmlNodeList settings = node.ChildNodes;
+                    if (settings.Count > 0) {
+                        foreach (System.Xml.XmlNode setting in settings) {
+                            if (setting.Name == "add") {
                                 // Only the first matching add key is changed, and the file is
                                 // saved at once. Once appSettings is reached, the outer loop stops
                                 // whether or not a key matched.
-                                if (node2.Attributes["key"].InnerXml == xmlTargetElement) {
-                                    node2.Attributes["value"].Value = xmlText;
+                                if (setting.Attributes["key"].InnerXml == xmlTargetElement) {
+                                    setting.Attributes["value"].Value = xmlText;
                                     document.Save(System.Web.HttpContext.Current.Server.MapPath("~/Web.config"));
                                     return;
                                 }
@@ -590,28 +590,28 @@ namespace EVVENIA.Common {
             return !match.Success;
         }
         public static bool CommgetGroup(string uGroup, string nGroup) {
-            bool getGroup = false;
+            bool inGroup = false;
             // An empty group list allows everyone. Otherwise uGroup must equal one trimmed
             // comma-separated entry, and a single entry is compared untrimmed.
             if (nGroup == string.Empty) {
-                getGroup = true;
+                inGroup = true;
             }
             else {
                 if (nGroup.IndexOf(",") > -1) {
                     string[] str = nGroup.Split(',');
                     for (int i = 0; i < str.Length; i++) {
                         if (uGroup == str[i].Trim()) {
-                            getGroup = true;
+                            inGroup = true;
                         }
                     }
                 }
                 else {
                     if (uGroup == nGroup) {
-                        getGroup = true;
+                        inGroup = true;
                     }
                 }
             }
-            return getGroup;
+            return inGroup;
         }
         public static string ReplaceSpace(string str) {
             str = str.Replace(" ", "&nbsp;");
@@ -671,7 +671,7 @@ namespace EVVENIA.Common {
                     xmlDoc.Save(xmlPath);
                 }
                 xmlDoc.Load(xmlPath);
-                string CacheName = "";
+                string result = "";
                 System.Xml.XmlElement rootElement = xmlDoc.DocumentElement;
                 System.Xml.XmlNodeList nodes = xmlDoc.SelectSingleNode(rootElement.Name).ChildNodes;
                 foreach (System.Xml.XmlNode node in nodes) {
@@ -690,31 +690,31 @@ namespace EVVENIA.Common {
                                         // appended, so two elements with the same name yield their
                                         // texts joined with no separator.
                                         if ((nodeEle.InnerText != null) && (nodeEle.InnerText != "")) {
-                                            CacheName = CacheName + nodeEle.InnerText;
+                                            result = result + nodeEle.InnerText;
                                         }
                                     }
                                     else {
                                         nodeEle.InnerText = Value;
                                         xmlDoc.Save(xmlPath);
-                                        CacheName = "9999999999999999999";
+                                        result = "9999999999999999999";
                                     }
                                 }
                             }
-                            if ((flag != 1) && (CacheName == "")) {
+                            if ((flag != 1) && (result == "")) {
                                 System.Xml.XmlNode childNode = xmlDoc.CreateNode("element", Node, "");
                                 // A write creates the element only when no child with this name was
-                                // found. Because CacheName is set to the sentinel on every write,
+                                // found. Because result is set to the sentinel on every write,
                                 // a write that updated an existing node never adds a duplicate. A
                                 // read of a missing or empty element changes nothing.
                                 childNode.InnerText = Value;
                                 nodeElem.AppendChild(childNode);
                                 xmlDoc.Save(xmlPath);
-                                CacheName = "9999999999999999999";
+                                result = "9999999999999999999";
                             }
                         }
                     }
                 }
-                return CacheName;
+                return result;
             }
             catch {
                 // Any failure, including a missing or malformed file, is folded into this distinct
