@@ -311,37 +311,31 @@ namespace EVVENIA.Common {
             sw.Dispose();
         }
         public static string readparamConfig(string strTarget) {
-            string strReadValue = "";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/xml/sys/base.config");
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
             System.Xml.XmlElement rootElement = xmlDoc.DocumentElement;
             System.Xml.XmlNodeList targetElements = rootElement.GetElementsByTagName(strTarget);
-            strReadValue += targetElements[0].InnerXml;
-            return strReadValue;
+            return targetElements[0].InnerXml;
         }
         public static string readIMConfig(string strTarget) {
-            string strReadValue = "";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/config/im.config");
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
             System.Xml.XmlElement rootElement = xmlDoc.DocumentElement;
             System.Xml.XmlNodeList targetElements = rootElement.GetElementsByTagName(strTarget);
-            strReadValue += targetElements[0].InnerXml;
-            return strReadValue;
+            return targetElements[0].InnerXml;
         }
         public static string readCHparamConfig(string strTarget, int ChID) {
-            string strReadValue = "";
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/xml/sys/Channel/ChParams/CH_" + ChID.ToString() + ".config");
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
             System.Xml.XmlElement rootElement = xmlDoc.DocumentElement;
             System.Xml.XmlNodeList targetElements = rootElement.GetElementsByTagName(strTarget);
-            strReadValue += targetElements[0].InnerXml;
-            return strReadValue;
+            return targetElements[0].InnerXml;
         }
         public static void SaveXmlConfig(string strTarget, string strValue, string strSource) {
             string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/" + strSource);
@@ -354,7 +348,6 @@ namespace EVVENIA.Common {
             xmlDoc.Save(xmlPath);
         }
         public static string readparamConfig(string strTarget, string type) {
-            string strReadValue = "";
             if ((type != null) && (type != string.Empty)) {
                 string xmlPath = System.Web.HttpContext.Current.Server.MapPath("~/xml/sys/" + type + ".config");
                 // As above, the type is confined to ~/xml/sys. A null or empty type falls back to
@@ -362,13 +355,12 @@ namespace EVVENIA.Common {
                 if (!IsInsideFolder(xmlPath, System.Web.HttpContext.Current.Server.MapPath("~/xml/sys"))) {
                     throw new System.Exception("错误参数!");
                 }
-                    System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
+                System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load(xmlPath);
                 System.Xml.XmlElement rootElement = xmlDoc.DocumentElement;
                 System.Xml.XmlNodeList targetElements = rootElement.GetElementsByTagName(strTarget);
-                strReadValue += targetElements[0].InnerXml;
-                return strReadValue;
+                return targetElements[0].InnerXml;
             }
             return readparamConfig(strTarget);
         }
