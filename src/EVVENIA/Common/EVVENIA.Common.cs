@@ -57,7 +57,6 @@ namespace EVVENIA.Common {
                 client.Send(message);
             }
             finally {
-                // Disposing the message closes its attachments' files.
                 message.Dispose();
                 client.Dispose();
             }
